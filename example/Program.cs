@@ -51,7 +51,7 @@ for (int f = 1; f <= 65 * 60; f++)
                 Camera.main.SendMessage(sound.Name);
             break;
         case 8 * 60:
-            lifted = Send("PickCarAnim", c => c.GetComponent<VehicleType>().type <= 5);
+            lifted = Send("PickCarAnim", c => level.tasksProgress.Exists(t => t.type == c.GetComponent<VehicleType>().type));
             break;
         case 14 * 60:
             hit = Send("give_me_path", c => true);

@@ -42,7 +42,7 @@ public class GameTests
     [Fact]
     public void Spawning_FirstCarIsOfTask0TypeInALaneBehindThePlayer()
     {
-        while (manager.for_bridge == 0) Run(1);
+        for (int f = 0; f < 600 && manager.for_bridge == 0; f++) Run(1);
         Run(1);
         var car = cars.Single(c => c.is_active);
         Assert.Equal(level.tasksProgress[0].type, car.GetComponent<VehicleType>().type);
