@@ -15,7 +15,7 @@ public class GameTests
 
     public GameTests() => Run(1);
 
-    static void Run(int frames)
+    internal static void Run(int frames)
     {
         for (int f = 0; f < frames; f++) Scene.Step(1f / 60);
     }

@@ -6,7 +6,7 @@ public class MenuTests
     static main_menu_car Load(bool withAds = true)
     {
         var menu = SceneBuilder.BuildMenu(withAds);
-        Scene.Step(1f / 60);
+        GameTests.Run(1);
         return menu;
     }
 
@@ -48,7 +48,7 @@ public class MenuTests
     public void BackgroundCar_Drives40UnitsASecond()
     {
         var menu = Load();
-        for (int f = 0; f < 60; f++) Scene.Step(1f / 60);
+        GameTests.Run(60);
         Assert.Equal(40 * 61 / 60f, menu.transform.position.z, 2);
     }
 
