@@ -240,6 +240,7 @@ public class car_AI : MonoBehaviour {
         child_mesh.enabled = true;
         collider.enabled = true;
         collided = false;
+        flag_changing_lane = false;
         child.transform.eulerAngles = new Vector3(0, 0, 0);
         flag_destroy_animation = false;
        

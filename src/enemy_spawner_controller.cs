@@ -133,6 +133,7 @@ public class enemy_spawner_controller : MonoBehaviour
                     // The chosen car is already out, so this slot is retried; lane and spawn
                     // factor still advance.
                     i--;
+                    yield return null;
                 }
 
                 // Lanes cycle 0 to 3 from a random start.

@@ -59,7 +59,7 @@ public class GameTests
         {
             foreach (var car in cars) car.make_disable();
             spawner.StartCoroutine(spawner.make_cars());
-            Run(1);
+            Run(10);
             return cars.Where(c => c.is_active).ToArray();
         }
         for (int wave = 1; wave < 6; wave++) Wave();
@@ -67,6 +67,18 @@ public class GameTests
         manager.for_bridge = 29;
         Assert.Single(Wave());
         Assert.Equal(2, Wave().Length);
+    }
+
+    [Fact]
+    public void Spawning_WaitsAFrameAtATimeWhileEveryCarIsOut()
+    {
+        var spawner = GameObject.Find("enemy_spawner").GetComponent<enemy_spawner_controller>();
+        foreach (var car in cars) car.make_enable(0);
+        spawner.StartCoroutine(spawner.make_cars());
+        Assert.True(System.Threading.Tasks.Task.Run(() => Run(6)).Wait(10000));
+        cars[0].make_disable();
+        Run(7);
+        Assert.True(cars[0].is_active);
     }
 
     [Fact]
@@ -118,6 +130,13 @@ public class GameTests
         Run(120);
         Assert.Equal(28.25f, X(car));
         Assert.Equal(0, car.transform.GetChild(0).eulerAngles.y, 3);
+        // Pooled halfway through a change and reused in another lane, it stays on that lane.
+        car.check_lane_change();
+        Run(10);
+        car.make_disable();
+        Enable(0, 3, 10);
+        Run(10);
+        Assert.Equal(35.75f, X(car));
     }
 
     [Fact]
