@@ -12,6 +12,7 @@ public class GameTests
     readonly Transform pool = GameObject.Find("traffic").transform;
     readonly SceneController level = GameObject.Find("GameController").GetComponent<SceneController>();
     readonly path_manager manager = GameObject.FindGameObjectWithTag("path_manage").GetComponent<path_manager>();
+    readonly enemy_spawner_controller spawner = GameObject.Find("enemy_spawner").GetComponent<enemy_spawner_controller>();
 
     public GameTests() => Run(1);
 
@@ -53,7 +54,6 @@ public class GameTests
     [Fact]
     public void Spawning_TaskCarEverySixthAttemptAndTwoCarsAWaveAfter28Sections()
     {
-        var spawner = GameObject.Find("enemy_spawner").GetComponent<enemy_spawner_controller>();
         level.tasksProgress[0].isCompleted = true;
         car_AI[] Wave()
         {
@@ -72,7 +72,6 @@ public class GameTests
     [Fact]
     public void Spawning_WaitsAFrameAtATimeWhileEveryCarIsOut()
     {
-        var spawner = GameObject.Find("enemy_spawner").GetComponent<enemy_spawner_controller>();
         foreach (var car in cars) car.make_enable(0);
         spawner.StartCoroutine(spawner.make_cars());
         Assert.True(System.Threading.Tasks.Task.Run(() => Run(6)).Wait(10000));
