@@ -100,10 +100,10 @@ public class GameTests
         var back = Enable(1, 1, 5);
         front.cant_change_lane = back.cant_change_lane = true;
         var start = Speeds(front, back);
-        Assert.Equal(start[0] - 3, Speeds(back)[0], 2);
+        Assert.Equal(start[0] - 3, Speeds(back)[0], 0.005f);
         front.make_disable();
         Run(60);
-        Assert.Equal(start[1], Speeds(back)[0], 2);
+        Assert.Equal(start[1], Speeds(back)[0], 0.005f);
     }
 
     [Fact]
@@ -114,7 +114,7 @@ public class GameTests
         var back = Enable(1, 1, 5);
         float start = Speeds(back)[0];
         Run(5);
-        Assert.Equal(start, Speeds(back)[0], 2);
+        Assert.Equal(start, Speeds(back)[0], 0.005f);
     }
 
     [Fact]
