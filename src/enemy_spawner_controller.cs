@@ -54,7 +54,7 @@ public class enemy_spawner_controller : MonoBehaviour
             while (i <= rand_gen_enemies)
             {
                 int rand = 1;
-                var loopBoolean = false;
+                var taskCarFound = false;
                 // The factor counts retries too, so every sixth attempt looks for a task vehicle.
                 if (carSpawanFactor % 6 == 0) //for task vehicle
                 {
@@ -70,14 +70,14 @@ public class enemy_spawner_controller : MonoBehaviour
                                 {
                                     //spawn the matched vehicle
                                     rand = k;
-                                    loopBoolean = true;
+                                    taskCarFound = true;
                                     Debug.Log($"yahoooo {rand} car spawn {carSpawanFactor}");
                                     break; //break from the match loop
                                 }
                             }
                         }
 
-                        if (loopBoolean)
+                        if (taskCarFound)
                             break;
 
                         // Rerolled after each unfinished task with no free match, so an unmatched
