@@ -15,7 +15,7 @@ public class car_AI : MonoBehaviour {
     private bool flag_changing_lane = false;
     private float change_lane_pos_x;
 
-    private int joy_counter = 0;
+    private int free_road_counter = 0;
     private bool change_restricted = false;
     private Vector3 intial_pos;
     private bool collided = false;
@@ -201,13 +201,13 @@ public class car_AI : MonoBehaviour {
             }
             else
             {
-                joy_counter++;
-                if (joy_counter >= 100 && change_restricted == false)
+                free_road_counter++;
+                if (free_road_counter >= 100 && change_restricted == false)
                 {
                     int change = Random.Range(1, 60);
                     // On a free road a roll comes every 140 frames. Range(1, 60) gives 1 to 59, so
                     // there is a 1 in 59 chance.
-                    joy_counter = -40;
+                    free_road_counter = -40;
                     if (change == 30 && cant_change_lane == false)
                     {
                         check_lane_change();
@@ -339,10 +339,10 @@ public class car_AI : MonoBehaviour {
         }
     }
 
-    public void try_animations(Vector3 temp)
+    public void try_animations(Vector3 car_pos)
     {
         flag_destroy_animation = true;
-        target = temp;
+        target = car_pos;
         collider.enabled = false;
     }
 
